@@ -46,8 +46,10 @@ namespace MapPhoto {
       System.Diagnostics.Process pr = new System.Diagnostics.Process();
       pr.StartInfo = new System.Diagnostics.ProcessStartInfo(url);
       // Shell execution lets Windows open the URL in the default browser rather than treating it
-      // as an executable.
+      // as an executable; on Unix the desktop's opener, xdg-open, is started with the URL.
       pr.StartInfo.UseShellExecute = true;
+      if (Environment.OSVersion.Platform == PlatformID.Unix)
+        pr.StartInfo = new System.Diagnostics.ProcessStartInfo("xdg-open", "\"" + url + "\"") { UseShellExecute = false };
       pr.Start();
     }
   }

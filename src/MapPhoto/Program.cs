@@ -47,9 +47,8 @@ namespace MapPhoto {
           if (gpsDirectory != null) {
             var location = gpsDirectory.GetGeoLocation();
             if (location != null) {
-              // Latitude and longitude are formatted with the current culture, so a comma decimal
-              // separator would end up in the query.
-              FileUtils.LaunchUrl(string.Format(GoogleUrlTemplate, location.Latitude, location.Longitude, avs.MapMode));
+              // The invariant culture keeps a point as the decimal separator in the query.
+              FileUtils.LaunchUrl(string.Format(System.Globalization.CultureInfo.InvariantCulture, GoogleUrlTemplate, location.Latitude, location.Longitude, avs.MapMode));
               didMap = true;
             }
           }
