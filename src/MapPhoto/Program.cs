@@ -131,7 +131,7 @@ namespace MapPhoto {
 
     static void InstallShortcut(bool silent) {
       try {
-        string path = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
+        string path = System.Windows.Forms.Application.ExecutablePath;
         string sendToPath = Environment.GetFolderPath(Environment.SpecialFolder.SendTo);
         // Any old shortcut is removed silently first so a reinstall points at the current
         // executable path.
