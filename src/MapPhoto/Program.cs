@@ -154,7 +154,7 @@ namespace MapPhoto {
     static void UninstallShortcut(bool silent) {
       string sendToPath = Environment.GetFolderPath(Environment.SpecialFolder.SendTo);
       // Reports removal only when a shortcut file actually existed and was deleted.
-      if (FileUtils.DeleteShortcut(ShortcutName, sendToPath, silent) && !silent) {
+      if (FileUtils.DeleteShortcut(ShortcutName, sendToPath) && !silent) {
         ShowMessageTopmost("The Google Maps has been removed from the \"Send To\" menu.");
       }
     }
